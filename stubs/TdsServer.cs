@@ -187,6 +187,8 @@ namespace SQLMnE.Stubs
                 ? BitConverter.ToUInt16(rpc, pos + 2) == 10
                 : string.Equals(Encoding.Unicode.GetString(rpc, pos + 2, 2 * nameLength), "sp_executesql", StringComparison.OrdinalIgnoreCase);
             pos += nameLength == 0xFFFF ? 6 : 4 + 2 * nameLength;
+            // Each parameter: name, status, then NVARCHAR (0xE7, max length, collation, length, UCS-2 text);
+            // sp_executesql's first is the statement, its second the declarations, the rest go to PostgreSQL by name.
             List<string> values = new List<string>();
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             while (executeSql && pos < rpc.Length)
@@ -220,7 +222,7 @@ namespace SQLMnE.Stubs
         }
 
         // Runs the statement on PostgreSQL; each result goes back as COLMETADATA, ROWs and a DONE of the given token.
-        // On an error only the ERROR token goes back, with the error bit on the caller's final DONE.
+        // On an error (PostgreSQL's, or a result type it does not send) only an ERROR token goes back.
         private void Execute(BinaryWriter w, string sql, Dictionary<string, object> parameters, byte done)
         {
             MemoryStream results = new MemoryStream();
@@ -246,7 +248,7 @@ namespace SQLMnE.Stubs
                 }
                 w.Write(results.ToArray());
             }
-            catch (Exception ex) when (ex is NpgsqlException || ex is NotSupportedException)
+            catch (Exception ex)
             {
                 Error(w, 50000, 16, ex.Message);
             }
