@@ -162,19 +162,20 @@ namespace SQLMnE.Stubs
             int headers = BitConverter.ToInt32(batch, 0);
             string text = Encoding.Unicode.GetString(batch, headers, batch.Length - headers);
             Match use = Regex.Match(text, @"^\s*use\s+\[?(.*?)\]?\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            string database = use.Groups[1].Value.Replace("]]", "]");
             if (!use.Success)
             {
                 Execute(w, text, new Dictionary<string, object>(), 0xFD);
                 Done(w, 0xFD, 0, 0, 0);
             }
-            else if (string.Equals(use.Groups[1].Value.Replace("]]", "]"), _Database, StringComparison.OrdinalIgnoreCase))
+            else if (string.Equals(database, _Database, StringComparison.OrdinalIgnoreCase))
             {
-                EnvChange(w, 1, use.Groups[1].Value.Replace("]]", "]"), _Database);
+                EnvChange(w, 1, database, _Database);
                 Done(w, 0xFD, 0, 0, 0);
             }
             else
             {
-                Error(w, 911, 16, "Database '" + use.Groups[1].Value + "' does not exist. Make sure that the name is entered correctly.");
+                Error(w, 911, 16, "Database '" + database + "' does not exist. Make sure that the name is entered correctly.");
                 Done(w, 0xFD, 0x02, 0, 0);
             }
         }
