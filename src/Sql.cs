@@ -17,19 +17,21 @@ namespace SQLMnE
         private bool CheckPMIS()
         {
             Boolean FUNCTION_RETURN = false;
-            SqlConnection openCon = new SqlConnection(_Connection);
-            try
+            using (SqlConnection openCon = new SqlConnection(_Connection))
             {
-                openCon.Open();
-                openCon.ChangeDatabase("PEMIS");
-                if (openCon.State == System.Data.ConnectionState.Open)
-                    return true;
-                else
+                try
+                {
+                    openCon.Open();
+                    openCon.ChangeDatabase("PEMIS");
+                    if (openCon.State == System.Data.ConnectionState.Open)
+                        return true;
+                    else
+                        return false;
+                }
+                catch
+                {
                     return false;
-            }
-            catch
-            {
-                return false;
+                }
             }
         }
         public int GiaoVienBienCheDangVien(string mashcc, bool nu)
@@ -941,9 +943,9 @@ namespace SQLMnE
                     int kq = 0;
                     SqlCommand query;
                     if (nu == false)
-                        query = new SqlCommand("select count(shcc) FROM PEMIS.PMIS.soyeu where madantoc != '01'  and macvhnay in (select macvhnay from PEMIS.PMIS.cvhnay where ma_nhomcvhnay in (select manhom_cvhnay from PEMIS.PMIS.nhom_cvhnay where manhom_cvhnay = '01')) and (macvcquyen = @cvcquyen or macvknhiem = @cvknhiem) and LEFT(shcc,8) = @mashcc", openCon);
+                        query = new SqlCommand("select count(shcc) FROM PEMIS.PMIS.soyeu where madantoc != '01'  and macvhnay in (select macvhnay from PEMIS.PMIS.cvhnay where ma_nhomcvhnay in (select manhom_cvhnay from PEMIS.PMIS.nhom_cvhnay where manhom_cvhnay = '01')) and (macvcquyen = @cvcquyen or macvknhiem = @cvknhiem) and LEFT(shcc,8) = @mashcc and malidonghiviec is null ", openCon);
                     else
-                        query = new SqlCommand("select count(shcc) FROM PEMIS.PMIS.soyeu where madantoc != '01' and macvhnay in (select macvhnay from PEMIS.PMIS.cvhnay where ma_nhomcvhnay in (select manhom_cvhnay from PEMIS.PMIS.nhom_cvhnay where manhom_cvhnay = '01')) and ma_gioitinh = 0 and (macvcquyen = @cvcquyen or macvknhiem = @cvknhiem) and LEFT(shcc,8) = @mashcc", openCon);
+                        query = new SqlCommand("select count(shcc) FROM PEMIS.PMIS.soyeu where madantoc != '01' and macvhnay in (select macvhnay from PEMIS.PMIS.cvhnay where ma_nhomcvhnay in (select manhom_cvhnay from PEMIS.PMIS.nhom_cvhnay where manhom_cvhnay = '01')) and ma_gioitinh = 0 and (macvcquyen = @cvcquyen or macvknhiem = @cvknhiem) and LEFT(shcc,8) = @mashcc and malidonghiviec is null ", openCon);
                     query.CommandType = CommandType.Text;
                     query.Parameters.AddWithValue("@cvcquyen", cvcquyen ?? string.Empty);
                     query.Parameters.AddWithValue("@cvknhiem", cvknhiem ?? string.Empty);

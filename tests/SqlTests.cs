@@ -91,6 +91,10 @@ namespace SQLMnE.Tests
         public void FindsPemis()
         {
             Assert.True(_Sql._Pemis);
+            // The check hands its connection back to the pool: with a pool of one, a count still gets it.
+            Sql single = new Sql(_Fixture.Connection + ";Max Pool Size=1;Connect Timeout=2");
+            Assert.True(single._Pemis);
+            Assert.Equal(2, single.GiaoVienBienCheDangVien(School, false));
         }
 
         [Fact]
@@ -169,7 +173,7 @@ namespace SQLMnE.Tests
             Assert.Equal(new[] { 1, 1, 2, 1, 1, 1, 1, 1 }, counts);
         }
 
-        // CanBoDanToc alone counts row 012, who has left.
+        // Row 012 has left.
         [Fact]
         public void CountsManagersByPosition()
         {
@@ -180,7 +184,7 @@ namespace SQLMnE.Tests
                 _Sql.CanBoThinhGiang(School, false, "HT", "PHT"), _Sql.CanBoThinhGiang(School, true, "HT", "PHT"),
                 _Sql.CanBoDanToc(School, false, "HT", "PHT"), _Sql.CanBoDanToc(School, true, "HT", "PHT"),
             };
-            Assert.Equal(new[] { 1, 1, 1, 0, 1, 1, 2, 1 }, counts);
+            Assert.Equal(new[] { 1, 1, 1, 0, 1, 1, 1, 1 }, counts);
         }
 
         // Row 016 (kind 7 in group 06) is in neither NhanVienHopDong nor NhanVienHDNghiDinh68.
