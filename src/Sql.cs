@@ -16,7 +16,6 @@ namespace SQLMnE
         }
         private bool CheckPMIS()
         {
-            Boolean FUNCTION_RETURN = false;
             using (SqlConnection openCon = new SqlConnection(_Connection))
             {
                 try
